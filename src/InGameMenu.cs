@@ -582,14 +582,16 @@ public class InGameMenu : MonoBehaviour {
         FacebookIntegration.Instance.FeedLinkName = "Checkout my Space Rush greatness!";
         FacebookIntegration.Instance.FeedLink = "https://play.google.com/store/apps/details?id=com.selvarel.spacerush";
 
-        // When the player is not logged in, only the SDK initialisation is started and no post is
-        // made in this call.
+        // When the player is not logged in, the login is started and this call waits for
+        // OnLoggedIn to post. It is unregistered first, so the share is posted only once.
+        SpaceRushEventManager.OnLoggedIn -= ShareScore;
         if (FB.IsLoggedIn)
         {
             FacebookIntegration.Instance.CallFBFeed();
         }
         else
         {
+            SpaceRushEventManager.OnLoggedIn += ShareScore;
             FacebookIntegration.Instance.CallFBInit();
         }
     }

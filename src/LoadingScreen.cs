@@ -28,8 +28,7 @@ public class LoadingScreen : MonoBehaviour
 
     void Start()
     {
-        // This uses Unity's own PlayerPrefs rather than the PreviewLabs one used elsewhere.
-        UnityEngine.PlayerPrefs.SetInt("PreviousLevelName", levelIndex);
+        PreviewLabs.PlayerPrefs.SetInt(HashIDs.PreviousLevelName, levelIndex);
         StartCoroutine(LoadLevel());
         if(AutoCam.Instance != null)
         {

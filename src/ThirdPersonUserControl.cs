@@ -1082,6 +1082,15 @@ public class ThirdPersonUserControl : MonoBehaviour
             thisTransform.parent = other.gameObject.transform.parent.transform;
         }
 
+        // A power-up is tagged with its PlayerStateUpdate type: it takes effect, goes back to its
+        // pool and counts toward the two-power-ups-in-one-run achievement.
+        if (other.gameObject.tag.Contains("Collection"))
+        {
+            PlayerStateUpdate(other.gameObject.tag);
+            GameObject.FindWithTag("ObjectGenerator").GetComponent<ObjectGenerator>().RemovePowerUp(other.gameObject);
+            PreviewLabs.PlayerPrefs.SetLong(HashIDs.Pickup2PowerupsInOneRun, PreviewLabs.PlayerPrefs.GetLong(HashIDs.Pickup2PowerupsInOneRun, 0) + 1);
+        }
+
         if (other.gameObject.name.Contains("Turn_Right_Trigger"))
         {
             currentPlayerDirection = "Right";

@@ -1,0 +1,89 @@
+// Stand-in for Unity's UI and event system (no engine here): the elements hold their values; nothing is drawn.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.EventSystems
+{
+    public class UIBehaviour : MonoBehaviour
+    {
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; set; }
+        public GameObject currentSelectedGameObject { get; private set; }
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            currentSelectedGameObject = selected;
+        }
+
+        protected virtual void OnEnable()
+        {
+            current = this;
+        }
+
+        protected virtual void OnDisable()
+        {
+            if (current == this)
+            {
+                current = null;
+            }
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : UIBehaviour
+    {
+        public Color color = Color.white;
+    }
+
+    public class Text : Graphic
+    {
+        public string text = "";
+    }
+
+    public class Image : Graphic
+    {
+        float fill = 1f;
+
+        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
+    }
+
+    public class RawImage : Graphic
+    {
+        public Texture texture;
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable = true;
+    }
+
+    public class Toggle : Selectable
+    {
+        public bool isOn = true;
+    }
+
+    public class Slider : Selectable
+    {
+        float min, max = 1f, current;
+        bool whole;
+
+        public float minValue { get { return min; } set { min = value; this.value = current; } }
+        public float maxValue { get { return max; } set { max = value; this.value = current; } }
+        public bool wholeNumbers { get { return whole; } set { whole = value; this.value = current; } }
+
+        // Kept between minValue and maxValue (and whole when wholeNumbers), as Unity does.
+        public float value
+        {
+            get { return current; }
+            set
+            {
+                float v = Mathf.Clamp(value, min, max);
+                current = whole ? Mathf.Round(v) : v;
+            }
+        }
+    }
+}
