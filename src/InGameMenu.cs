@@ -339,9 +339,8 @@ public class InGameMenu : MonoBehaviour {
         reviveCalled = true;
         AdvertisementWatched = false;
         AdvertisementClicked = false;
-        // StopCoroutine is given a new iterator object here, so it does not stop a ReviveMessage
-        // that is already running.
-        StopCoroutine(ReviveMessage());
+        // The offer runs by name, so StopCoroutine stops the ReviveMessage that is already running.
+        StopCoroutine("ReviveMessage");
 
         // In the SkyBridgeBonus scene there is no revive prompt; the player goes back to the level
         // saved before the bridge, or reloads the current one.
@@ -357,7 +356,7 @@ public class InGameMenu : MonoBehaviour {
             // The game freezes while the revive offer is shown; timeScale keeps the speed to
             // restore afterwards.
             Time.timeScale = 0f;
-            StartCoroutine(ReviveMessage());
+            StartCoroutine("ReviveMessage");
         }
     }
 
@@ -415,7 +414,7 @@ public class InGameMenu : MonoBehaviour {
             if (ThirdPersonUserControl.Instance.playerDead == true)
                 if(AdvertisementClicked == false)
                     GameOver();
-            StopCoroutine(ReviveMessage());
+            StopCoroutine("ReviveMessage");
         }
 
     }
@@ -435,7 +434,7 @@ public class InGameMenu : MonoBehaviour {
             // the run ends with a store hint.
             if (PlayerPrefs.GetLong(HashIDs.PlayerCellsAmount) > long.Parse(reviveFor.text) || AdvertisementWatched == true)
             {
-                StopCoroutine(ReviveMessage());
+                StopCoroutine("ReviveMessage");
                 Debug.Log("ActivateRevive");
                 if (AdvertisementWatched == false)
                 {
@@ -465,7 +464,7 @@ public class InGameMenu : MonoBehaviour {
         Time.timeScale = timeScale;
         Debug.Log("timeScale" + timeScale + " " + Time.timeScale);
         revivePanel.SetActive(false);
-        StopCoroutine(ReviveMessage());
+        StopCoroutine("ReviveMessage");
         AdvertisementWatched = false;
         AdvertisementClicked = false;
     }
@@ -477,7 +476,7 @@ public class InGameMenu : MonoBehaviour {
         AdvertisementWatched = true;
         // The handler is detached after it runs so later ads do not revive the player again.
         SoomlaVungle.OnVungleAdEnd -= ActivateReviveFromAds;
-        StopCoroutine(ReviveMessage());
+        StopCoroutine("ReviveMessage");
         ThirdPersonUserControl.Instance.RecoverDamage(100);
         ThirdPersonUserControl.Instance.playerDead = false;
         ThirdPersonUserControl.Instance.playerControl = true;

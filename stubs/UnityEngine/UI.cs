@@ -1,5 +1,31 @@
 // Stand-in for Unity's UI and event system (no engine here): the elements hold their values; nothing is drawn.
+using System.Collections.Generic;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    // A control's On Value Changed list: the listeners are called with each new value.
+    public class UnityEvent<T0>
+    {
+        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            listeners.Add(call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (var call in listeners.ToArray())
+            {
+                call(arg0);
+            }
+        }
+    }
+}
 
 namespace UnityEngine.EventSystems
 {
@@ -63,7 +89,23 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        public bool isOn = true;
+        bool on = true;
+
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
+
+        // A change calls the On Value Changed listeners, as Unity does.
+        public bool isOn
+        {
+            get { return on; }
+            set
+            {
+                if (on != value)
+                {
+                    on = value;
+                    onValueChanged.Invoke(value);
+                }
+            }
+        }
     }
 
     public class Slider : Selectable
@@ -72,17 +114,25 @@ namespace UnityEngine.UI
         bool whole;
 
         public float minValue { get { return min; } set { min = value; this.value = current; } }
+        public UnityEvent<float> onValueChanged = new UnityEvent<float>();
+
         public float maxValue { get { return max; } set { max = value; this.value = current; } }
         public bool wholeNumbers { get { return whole; } set { whole = value; this.value = current; } }
 
-        // Kept between minValue and maxValue (and whole when wholeNumbers), as Unity does.
+        // Kept between minValue and maxValue (and whole when wholeNumbers); a change calls the On Value
+        // Changed listeners, as Unity does.
         public float value
         {
             get { return current; }
             set
             {
                 float v = Mathf.Clamp(value, min, max);
-                current = whole ? Mathf.Round(v) : v;
+                v = whole ? Mathf.Round(v) : v;
+                if (v != current)
+                {
+                    current = v;
+                    onValueChanged.Invoke(v);
+                }
             }
         }
     }
