@@ -181,6 +181,10 @@ namespace Example
             {
                 throw new ArgumentException("no player");
             }
+            if (a.GetComponent<Collider>() == null || b.GetComponent<Collider>() == null)
+            {
+                throw new ArgumentException("a contact is between colliders: " + objectName + " has none (try a child)");
+            }
             Host.Contact(a, b);
             Host.Frame();
         }
