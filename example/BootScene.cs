@@ -27,11 +27,12 @@ namespace Example
             fade.gameObject.AddComponent<SceneFadeInOut>();
 
             Add<Game_Controller>("Game_Controller");
-            Add<Scoreboard>("Scoreboard");
+            // the managers without a keeper of their own ride on the persistent ReusedObjectsController
+            Add<Scoreboard>("Scoreboard", reused.transform);
             Add<HashIDs>("HashIDs");
             Add<FacebookIntegration>("FacebookIntegration");
             // GarbageCollectManager is internal to the game's assembly.
-            Obj("GarbageCollectManager").AddComponent(typeof(HashIDs).Assembly.GetType("GarbageCollectManager"));
+            Obj("GarbageCollectManager", reused.transform).AddComponent(typeof(HashIDs).Assembly.GetType("GarbageCollectManager"));
         }
 
         // InGameMenu and its HUD

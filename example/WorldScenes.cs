@@ -161,7 +161,7 @@ namespace Example
             var gate = B.Prefab("LaserGate", null, typeof(TrashManRecyclableObject), typeof(RandomRotationY));
             B.Box(gate, new Vector3(6f, 1f, 0.5f), true);
             Hurt(gate, explosion, hitClip);
-            var laser = Child("Laser", gate.transform, Vector3.zero);
+            var laser = Child("Laser", gate.transform, new Vector3(0f, 1f, 0f));
             laser.AddComponent<LaserPosition>();
             laser.AddComponent<MeshRenderer>().materials = new[] { B.Material("World" + world + "Laser") };
             laser.AddComponent<LightningBolt>();

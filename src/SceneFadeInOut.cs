@@ -54,6 +54,12 @@ public class SceneFadeInOut : MonoBehaviour
         GetComponent<GUITexture>().pixelInset = new Rect(0f, 0f, Screen.width, Screen.height);
     }
 
+    // The object is kept across loads, so each loaded scene fades in again.
+    void OnLevelWasLoaded()
+    {
+        sceneStarting = true;
+    }
+
     void Update()
     {
         // If the scene is starting...

@@ -48,12 +48,12 @@ public static class TouchKit
     }
 }
 
-// Hands this frame's touches to the recognizers; a finger that is no longer reported counts as canceled.
+// Hands this frame's touches to the recognizers once the scripts' Updates have run; a finger that is no longer reported counts as canceled.
 public class TouchKitRunner : MonoBehaviour
 {
     Dictionary<int, Vector2> down = new Dictionary<int, Vector2>();
 
-    void Update()
+    void LateUpdate()
     {
         Dictionary<int, Vector2> now = new Dictionary<int, Vector2>();
         for (int i = 0; i < Input.touchCount; i++)
