@@ -23,7 +23,9 @@ public class BonusRemoveByContact : MonoBehaviour {
 
 			// The score is kept only as the text; it must always hold a plain integer or int.Parse
 			// throws.
-			InGameMenu.Instance.inGameCellsText.text = "" + ( int.Parse ( InGameMenu.Instance.inGameCellsText.text ) + scoreValue ) ;
+			// The double_your_cells purchase counts each coin twice.
+			int cells = PlayerPrefs.GetBool ( HashIDs.DoubleYourCells, false ) ? scoreValue * 2 : scoreValue;
+			InGameMenu.Instance.inGameCellsText.text = "" + ( int.Parse ( InGameMenu.Instance.inGameCellsText.text ) + cells ) ;
 			// Deactivated rather than destroyed so a pooled piece can reuse it; the sound plays at
 			// a point so it outlives this object.
 			gameObject.SetActive ( false ); //hide the model

@@ -320,10 +320,10 @@ public class ThirdPersonUserControl : MonoBehaviour
         } //end of timeCheck used for blinking
 
 
-        if (playerState == "SpaceCraftCollection")
+        if (playerState == "SpaceCraftCollection" && !playerControl)
         {
             GetComponent<Rigidbody>().useGravity = false;
-            // Gravity is off and height is held at 2 for the whole spacecraft state.
+            // Gravity is off and height is held at 2 while the stay lasts (control is off).
             // FreezMainGame(false) turns gravity back on.
             thisTransform.position = new Vector3(thisTransform.position.x, 2, thisTransform.position.z);
         }
@@ -429,9 +429,8 @@ public class ThirdPersonUserControl : MonoBehaviour
 
         if (!playerControl)
         {
-            // While control is off, runSpeed follows v. So whatever v holds then is what v gets
-            // back once control returns.
-            runSpeed = v; //stop / Reset Player's direction event.
+            // While control is off the player stands; v gets runSpeed back once control returns.
+            v = 0; //stop / Reset Player's direction event.
             h = 0;
         }
         else

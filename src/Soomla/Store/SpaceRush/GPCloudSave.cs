@@ -818,9 +818,9 @@ namespace Soomla.Store.SpaceRush
                 string lCost = l.DeserializeString();
                 string sCost = s.DeserializeString();
 
-                // Costs are stored as strings, so they are parsed to compare. int.Parse throws if
-                // either side is not an integer string.
-                string cost = Mathf.Max(int.Parse(lCost), int.Parse(sCost)).ToString();
+                // Costs are stored as strings, so they are parsed to compare; a fully upgraded
+                // item ("Full") on either side stays full.
+                string cost = lCost == "Full" || sCost == "Full" ? "Full" : Mathf.Max(int.Parse(lCost), int.Parse(sCost)).ToString();
 
                 stream.Serialize(cost);
                 PlayerPrefs.SetString(upgrades[i] + "Cost", cost);
