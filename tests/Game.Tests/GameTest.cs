@@ -31,7 +31,13 @@ namespace Game.Tests
         // starts the game at scene 0 over Data (again: a second start that reads back what was saved)
         protected void Start(params string[] commands)
         {
-            Host.Reset(Data);
+            StartAt(Data, commands);
+        }
+
+        // the game on another device: its own data folder
+        protected void StartAt(string folder, params string[] commands)
+        {
+            Host.Reset(folder);
             Example.Scenes.Register();
             Host.Start();
             Run(commands);
@@ -52,10 +58,16 @@ namespace Game.Tests
         // what `show` prints for the active UI element of that name, or null when it isn't shown
         protected string Shown(string name)
         {
+            return All(name).LastOrDefault();
+        }
+
+        // every value `show` prints for that name, in order
+        protected string[] All(string name)
+        {
             int start = output.GetStringBuilder().Length;
             Example.Commands.Execute("show");
             return Output.Substring(start).Split('\n').Select(l => l.TrimEnd('\r'))
-                .Where(l => l.StartsWith(name + ": ")).Select(l => l.Substring(name.Length + 2)).LastOrDefault();
+                .Where(l => l.StartsWith(name + ": ")).Select(l => l.Substring(name.Length + 2)).ToArray();
         }
 
         protected static T Find<T>() where T : UnityEngine.Object

@@ -15,24 +15,6 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable(name, value);
         }
 
-        // another device: its own data folder (the cloud is shared through PLAY_GAMES_CLOUD)
-        void Device(string folder, params string[] commands)
-        {
-            Host.Reset(Path.Combine(Data, folder));
-            Example.Scenes.Register();
-            Host.Start();
-            Run(commands);
-        }
-
-        // every value `show` prints for that name, in order
-        string[] All(string name)
-        {
-            int start = Output.Length;
-            Run("show");
-            return Output.Substring(start).Split('\n').Where(l => l.StartsWith(name + ": "))
-                .Select(l => l.Substring(name.Length + 2).TrimEnd('\r')).ToArray();
-        }
-
         // to a world and back: the menu starts again in the same session
         void Away()
         {
@@ -168,7 +150,7 @@ namespace Game.Tests
             StoreInventory.GiveItem("remove_ads", 1);
             Run("send GPCloudSave SaveState", "send MenuManager ExitGame");
 
-            Device("b", "wait 1", "send GPCloudSave ShowSaveGamePanel");
+            StartAt(Path.Combine(Data, "b"), "wait 1", "send GPCloudSave ShowSaveGamePanel");
             Assert.Equal(1, Prefs.GetInt(HashIDs.CurrentSelectedCharacter, 0));
             Assert.True(Prefs.GetBool("PlayerUnlockedCharacter1", false));
             Assert.Equal(2f, Prefs.GetFloat("ShieldLevel", 0));
@@ -189,7 +171,7 @@ namespace Game.Tests
             Run("send GPCloudSave SaveState");
             Assert.Equal("Data saved!", Shown("PopupMessageText"));
             Assert.False(Prefs.GetBool(HashIDs.DoubleYourCells, true));
-            Device("b", "wait 1");
+            StartAt(Path.Combine(Data, "b"), "wait 1");
             Assert.Equal(15400, Prefs.GetLong(HashIDs.PlayerCellsAmount, 0));
             Assert.Equal(1000, Prefs.GetLong(HashIDs.TotalDistance, 0));
             Assert.Equal(2, Prefs.GetInt(HashIDs.CurrentSelectedCharacter, 0));
