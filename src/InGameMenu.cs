@@ -294,11 +294,14 @@ public class InGameMenu : MonoBehaviour {
                               + PlayerPrefs.GetLong(HashIDs.PlayerDistance, 0));
             Score.AddDistance(PlayerPrefs.GetLong(HashIDs.PlayerDistance, 0));
         }
-        // The per-run counters are cleared before the scene change so the next run starts from
-        // zero.
+        // The per-run counters and flags are cleared before the scene change so the next run starts
+        // from zero.
         InGameMenu.Instance.inGameCellsText.text = "0";
         PlayerPrefs.SetLong(HashIDs.PlayerDistance, 0);
         PlayerPrefs.SetLong(HashIDs.InGameCells, 0);
+        reviveCalled = false;
+        gameOverCalled = false;
+        reviveCounter = 1f;
 
         // Time is reset directly here as well as through GameResume; a zero saved scale would
         // otherwise make GameResume fall back only to 1.
@@ -336,7 +339,6 @@ public class InGameMenu : MonoBehaviour {
 
     public void Revive()
     {
-        reviveCalled = true;
         AdvertisementWatched = false;
         AdvertisementClicked = false;
         // The offer runs by name, so StopCoroutine stops the ReviveMessage that is already running.
@@ -365,6 +367,7 @@ public class InGameMenu : MonoBehaviour {
         reviveSkipped = false;
         // This run's cells are banked before the offer is shown, so the balance in youHave already
         // includes them.
+        reviveCalled = true;
         Score.AddCells(long.Parse(inGameCellsText.text));
         revivePanel.SetActive(true);
         youHave.text = "" + PlayerPrefs.GetLong(HashIDs.PlayerCellsAmount);
@@ -605,6 +608,10 @@ public class InGameMenu : MonoBehaviour {
         InGameMenu.Instance.inGameCellsText.text = "0";
         PlayerPrefs.SetLong(HashIDs.PlayerDistance, 0);
         PlayerPrefs.SetLong(HashIDs.InGameCells, 0);
+        reviveCalled = false;
+        gameOverCalled = false;
+        reviveCounter = 1f;
+        GameResume();
         saveWhenReady = true;
         // The current scene is reloaded through the Loading scene.
         LoadingScreen.levelIndex = Application.loadedLevel;

@@ -170,8 +170,9 @@ namespace Game.Tests
             Assert.NotNull(Shown("NewLongestDistance"));
         }
 
-        // InGameMenu: each paid revive raises the price; cells must exceed it, else a popup and one game over
-        // (not a second when the countdown ends); a shorter next run ends by the countdown, without badges
+        // InGameMenu: each paid revive raises the price, for that run; cells must exceed it, else a popup and one
+        // game over (not a second when the countdown ends); a shorter next run ends by the countdown, without
+        // badges; a later run quit from the pause menu is banked
         [Fact]
         public void RevivePriceCellsAndGameOverFigures()
         {
@@ -187,11 +188,19 @@ namespace Game.Tests
             Run("wait 8");
             Assert.Equal(total, Shown("GameOverTotalDistance"));
             Assert.Equal(1, Pref(HashIDs.TotalPlayedGames));
-            Run("send InGameMenu Reload", "wait 3", Hit, Hit, "wait 8");
+            Run("send InGameMenu Reload", "wait 3", Hit, Hit, Death);
+            Assert.Equal("300", Shown("ReviveFor"));
+            Run("wait 8");
             Assert.Equal($"Total: {first + Pref(HashIDs.PlayerDistance)} m", Shown("GameOverTotalDistance"));
             Assert.Equal(2, Pref(HashIDs.TotalPlayedGames));
             Assert.Null(Shown("NewLongestDistance"));
             Assert.Null(Shown("NewHighScore"));
+            long cells = Pref(HashIDs.PlayerCellsAmount), banked = Pref(HashIDs.TotalDistance);
+            Run("send InGameMenu Reload", "wait 3", "touch Coin", "wait 2", "key Escape");
+            long run = long.Parse(Shown("DistanceIndicator"));
+            Run("send InGameMenu MainMenu", "wait 1");
+            Assert.Equal(cells + 1, Pref(HashIDs.PlayerCellsAmount));
+            Assert.Equal(banked + run, Pref(HashIDs.TotalDistance));
         }
 
         // TakeDamage/RecoverDamage: a hit takes 100 / the Health upgrade's 3 s; a heart gives as much but
@@ -210,8 +219,8 @@ namespace Game.Tests
             Assert.NotNull(Shown("ReviveFor"));
         }
 
-        // Job 16: Escape pauses and resumes (not while asked to quit); reload clears the run; quitting banks
-        // it; the background pauses and saves
+        // Job 16: Escape pauses and resumes (not while asked to quit); reload from the pause clears the run and
+        // runs on; quitting banks it; the background pauses and saves
         [Fact]
         public void PauseQuitReloadAndBackground()
         {
@@ -225,9 +234,10 @@ namespace Game.Tests
             Run("send InGameMenu ConfirmNo", "key Escape", "wait 1");
             Assert.Null(Shown("PauseTitle"));
             Assert.NotEqual(d, Shown("DistanceIndicator"));
-            Run("send InGameMenu Reload", "wait 3", "touch Coin", "touch Coin");
+            Run("key Escape", "send InGameMenu Reload", "wait 3", "touch Coin", "touch Coin", "key Escape");
             Assert.Equal("2", Shown("InGameCells"));
-            Run("key Escape", "send InGameMenu ShowConfirmPopup", "send InGameMenu ConfirmYes", "wait 1");
+            Assert.NotNull(Shown("PauseTitle"));
+            Run("send InGameMenu ShowConfirmPopup", "send InGameMenu ConfirmYes", "wait 1");
             Assert.Equal("2", Shown("CellsText"));
             Run("send LoadWorld LoadWorldId 5", "wait 3", "background");
             Assert.NotNull(Shown("PauseTitle"));
