@@ -224,9 +224,9 @@ namespace Example
         {
             var track = B.Obj("RunnerTrack");
             track.transform.position = new Vector3(-10f, 0f, 20f);
-            // the pivot 0.5 above the feet, where RigidbodyJump's ground ray (0.6 long) expects it
-            var runner = Child("Runner", track.transform, new Vector3(0f, 0.5f, 0f));
-            runner.AddComponent<CapsuleCollider>().center = new Vector3(0f, 0.5f, 0f);
+            // a capsule 2 tall around the pivot, 1 above the feet
+            var runner = Child("Runner", track.transform, new Vector3(0f, 1f, 0f));
+            runner.AddComponent<CapsuleCollider>();
             runner.AddComponent<RigidbodyJump>();
             B.Add<SwipeManager>("RunnerControl").Player = runner;
         }

@@ -27,7 +27,7 @@ public class AutoCam : MonoBehaviour
 
     void Awake()
     {
-        // The first instance survives scene loads; a later copy removes only its own component.
+        // The first instance survives scene loads; a later copy is removed with its GameObject.
         if (instance == null)
         {
             instance = this;
@@ -36,7 +36,7 @@ public class AutoCam : MonoBehaviour
         else if (instance != this)
         {
             Debug.LogWarning("A singleton already exists! Destroying new one.");
-            Destroy(this);
+            Destroy(gameObject);
         }
     }
 

@@ -133,10 +133,9 @@ public class BonusLevelGenerator : MonoBehaviour {
 
 		} else { //all other tiles that we are spawning gets into the following logic
 
-			// The previous end point's world x, truncated to int, picks the next piece: 0 allows
-			// any piece, -2 forces a right turn, 2 forces a left turn. Any other value matches no
-			// case, so no tile is added that call and Update retries next frame.
-			switch ( ( int ) ( previousTile.GetComponent <BonusLocations> ().EndTransform ).transform.position.x ) {
+			// The previous end point's x from this generator, rounded to int, picks the next piece: 0
+			// allows any piece, -2 forces a right turn, 2 forces a left turn.
+			switch ( Mathf.RoundToInt ( ( previousTile.GetComponent <BonusLocations> ().EndTransform ).transform.position.x - transform.position.x ) ) {
 			//Align the tiles with different sequence
 
 			case 0:

@@ -40,13 +40,15 @@ public class Done_CollectByContact : MonoBehaviour
 				AudioSource.PlayClipAtPoint(powerUpCollected, transform.position);
 			}
 
+			// Doubled in a local, so a pooled copy that comes back is not doubled again.
+			int cells = scoreValue;
 			if (PreviewLabs.PlayerPrefs.GetBool("double_your_cells", false))
 			{
-				scoreValue *= 2;
+				cells *= 2;
 			}
 		   	// The cell count lives only in the label text, so that text must always parse as an
 		   	// integer or int.Parse throws.
-		   	InGameMenu.Instance.inGameCellsText.text = string.Empty + (int.Parse(InGameMenu.Instance.inGameCellsText.text) + scoreValue);
+		   	InGameMenu.Instance.inGameCellsText.text = string.Empty + (int.Parse(InGameMenu.Instance.inGameCellsText.text) + cells);
 			// Returns the item to its TrashMan pool instead of destroying it, so it can be spawned
 			// again.
 			gameController.Destroy(gameObject);

@@ -41,12 +41,14 @@ public class Done_DestroyByContact : MonoBehaviour
 			Instantiate(playerExplosion, other.transform.position, other.transform.rotation);
 			gameController.GameOver();
 		}
+		// Doubled in a local, so a pooled copy that comes back is not doubled again.
+		int cells = scoreValue;
 		if (PreviewLabs.PlayerPrefs.GetBool("double_your_cells", false))
 		{
-			scoreValue *= 2;
+			cells *= 2;
 		}
 	   	// Kills add to the same label-held cell count, which must parse as an integer.
-	   	InGameMenu.Instance.inGameCellsText.text = string.Empty + (int.Parse(InGameMenu.Instance.inGameCellsText.text) + scoreValue);
+	   	InGameMenu.Instance.inGameCellsText.text = string.Empty + (int.Parse(InGameMenu.Instance.inGameCellsText.text) + cells);
 		gameController.Destroy(other.gameObject);
 		gameController.Destroy(gameObject);
     }

@@ -44,7 +44,7 @@ public class Done_TravellingController : MonoBehaviour
             // Lerp with deltaTime closes a fraction of the gap to maxSpeed each frame, easing in
             // rather than jumping.
             speed = Mathf.Lerp(speed, maxSpeed, Time.deltaTime);
-            GetComponent<Rigidbody>().rotation = Quaternion.Euler(Mathf.Lerp(0.0f, -45, Time.deltaTime), 0.0f, 0.0f);
+            GetComponent<Rigidbody>().rotation = Quaternion.Lerp(GetComponent<Rigidbody>().rotation, Quaternion.Euler(-45, 0.0f, 0.0f), Time.deltaTime);
             // Keeps the camera aimed at the ship as it leaves.
             Camera.main.transform.LookAt(transform.position);
         }

@@ -34,7 +34,7 @@ public class Done_WeaponController : MonoBehaviour
             // The second muzzle is optional.
             if (shotSpawn2)
             {
-                gameController.SpawnShots(shot, shotSpawn2.position, shotSpawn.rotation, gameObject);
+                gameController.SpawnShots(shot, shotSpawn2.position, shotSpawn2.rotation, gameObject);
             }
             GetComponent<AudioSource>().Play();
         }

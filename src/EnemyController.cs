@@ -190,9 +190,8 @@ public class EnemyController : MonoBehaviour
 	{
 		for(;;)
 		{	
-			// The false assignment below is followed straight away by this line with no yield in
-			// between.
-			activateMove = true;
+			// Every 0.1 s the distance to the player decides whether triggers may move the enemy.
+			ProximityCheck();
 			yield return new WaitForSeconds(0.1f);
 			activateMove = false;
 		}

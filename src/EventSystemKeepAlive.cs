@@ -34,9 +34,8 @@ public class EventSystemKeepAlive : MonoBehaviour {
         else if (instance != this)
         {
             Debug.LogWarning("A singleton already exists! Destroying new one.");
-            // Destroys only this component, not its GameObject, so a duplicate object placed in a
-            // later scene stays in it.
-            Destroy(this);
+            // Destroys the duplicate's GameObject too, so a later scene keeps one event system.
+            Destroy(gameObject);
         }
     }
 }

@@ -43,7 +43,7 @@ public class FacebookIntegration : MonoBehaviour
         else if (instance != this)
         {
             Debug.LogWarning("A singleton already exists! Destroying new one.");
-            Destroy(this);
+            Destroy(gameObject);
         }
     }
 

@@ -25,7 +25,7 @@ public class Game_Controller : MonoBehaviour
 
     void Awake()
     {
-        // The first instance survives scene loads; a later copy removes only its own component.
+        // The first instance survives scene loads; a later copy is removed with its GameObject.
         if (instance == null)
         {
             instance = this;
@@ -34,7 +34,7 @@ public class Game_Controller : MonoBehaviour
         else if (instance != this)
         {
             Debug.LogWarning("A singleton already exists! Destroying new one.");
-            Destroy(this);
+            Destroy(gameObject);
         }
     }
 }

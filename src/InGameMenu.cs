@@ -48,7 +48,8 @@ public class InGameMenu : MonoBehaviour {
 
 
 
-    private bool reviveCalled;
+    // This run's cells that a revive offer has already added to the balance.
+    private long cellsBanked;
 
     private bool gameOverCalled;
 
@@ -167,8 +168,8 @@ public class InGameMenu : MonoBehaviour {
     void Awake()
     {
         saveWhenReady = true;
-        // The first instance survives scene loads; later copies remove only this component, and
-        // their GameObject stays in the scene.
+        // The first instance survives scene loads; a later copy is removed with its GameObject,
+        // so its HUD does not stay in the scene.
         if (instance == null)
         {
             instance = this;
@@ -179,7 +180,7 @@ public class InGameMenu : MonoBehaviour {
             if (instance != this)
             {
                 Debug.LogWarning("A singleton already exists! Destroying new one.");
-                Destroy(this);
+                Destroy(gameObject);
             }
         }
     }
@@ -188,7 +189,7 @@ public class InGameMenu : MonoBehaviour {
         reviveCounter = 1f;
         // Captures the running time scale so it can be restored after a revive or game over.
         timeScale = Time.timeScale;
-        reviveCalled = false;
+        cellsBanked = 0;
         gameOverCalled = false;
         DeactivateAllPanels();
     }
@@ -277,12 +278,8 @@ public class InGameMenu : MonoBehaviour {
 
     public void MainMenu()
     {
-        // Once a revive has happened, ReviveMessage has already banked this run's cells, so they
-        // are not added a second time.
-        if (reviveCalled == false)
-        {
-            Score.AddCells(long.Parse(inGameCellsText.text));
-        }
+        // The cells that ReviveMessage already banked this run are not added a second time.
+        Score.AddCells(long.Parse(inGameCellsText.text) - cellsBanked);
 
         // When GameOver already ran, distance and high score are already saved, so this block is
         // skipped.
@@ -299,7 +296,7 @@ public class InGameMenu : MonoBehaviour {
         InGameMenu.Instance.inGameCellsText.text = "0";
         PlayerPrefs.SetLong(HashIDs.PlayerDistance, 0);
         PlayerPrefs.SetLong(HashIDs.InGameCells, 0);
-        reviveCalled = false;
+        cellsBanked = 0;
         gameOverCalled = false;
         reviveCounter = 1f;
 
@@ -365,19 +362,20 @@ public class InGameMenu : MonoBehaviour {
     private IEnumerator ReviveMessage()
     {
         reviveSkipped = false;
-        // This run's cells are banked before the offer is shown, so the balance in youHave already
-        // includes them.
-        reviveCalled = true;
-        Score.AddCells(long.Parse(inGameCellsText.text));
+        // This run's cells not yet banked are banked before the offer is shown, so the balance in
+        // youHave already includes them.
+        Score.AddCells(long.Parse(inGameCellsText.text) - cellsBanked);
+        cellsBanked = long.Parse(inGameCellsText.text);
         revivePanel.SetActive(true);
         youHave.text = "" + PlayerPrefs.GetLong(HashIDs.PlayerCellsAmount);
-        // Each revive multiplies the price by reviveCounter, which grows after every paid revive.
-        // The product is written back only while it stays below 5000, so the price stops growing
-        // at that point.
+        // Each offer multiplies the price by reviveCounter, which grows after every paid revive and
+        // is spent here, so an offer after an ad revive keeps the price. The product is written
+        // back only while it stays below 5000, so the price stops growing at that point.
         if (float.Parse(reviveFor.text) * reviveCounter < 5000)
         {
             reviveFor.text = "" + float.Parse(reviveFor.text) * reviveCounter;
         }
+        reviveCounter = 1f;
 
         // The countdown uses real time because Time.timeScale is 0 during the offer.
         float start = Time.realtimeSinceStartup;
@@ -608,7 +606,7 @@ public class InGameMenu : MonoBehaviour {
         InGameMenu.Instance.inGameCellsText.text = "0";
         PlayerPrefs.SetLong(HashIDs.PlayerDistance, 0);
         PlayerPrefs.SetLong(HashIDs.InGameCells, 0);
-        reviveCalled = false;
+        cellsBanked = 0;
         gameOverCalled = false;
         reviveCounter = 1f;
         GameResume();

@@ -162,6 +162,11 @@ public class MenuManager : MonoBehaviour {
 		}
 	}
 
+	// The ad handler sits on a static event, so it leaves with this menu.
+	void OnDestroy(){
+		SoomlaVungle.OnVungleHasAds -= ShowAdWhenReady;
+	}
+
     /// <summary>
     /// Flushes saved prefs before quitting and skips both while a level is still loading.
     /// </summary>
@@ -532,7 +537,8 @@ public class MenuManager : MonoBehaviour {
 
         popupMessage = message;
         popupTime = Time.realtimeSinceStartup;
-        popupDuration = 5f;
+        popupDuration = duration;
+        StopCoroutine("DrawPopupMessage");
         StartCoroutine("DrawPopupMessage");
     }
 
@@ -545,8 +551,7 @@ public class MenuManager : MonoBehaviour {
         popupMessagePanel.SetActive(true);
         popupMessageText.text = popupMessage;
 
-        // Earlier coroutines are not stopped, so an older one can hide a newer message before its
-        // full time has passed.
+        // A newer message stops the earlier coroutine, so only the newest one hides the panel.
         yield return new WaitForSeconds(popupDuration);
 
         if (popupMessagePanel.activeSelf)

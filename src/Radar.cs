@@ -18,9 +18,10 @@ public class Radar : MonoBehaviour
 
     void Setup()
     {
-        if (target == null) 
+        if (target == null && transform.parent != null) 
         {
-            // Defaults to the hierarchy root, so a child trigger relays to the top-level object.
+            // Defaults to the hierarchy root, so a child trigger relays to the top-level object; a
+            // top-level radar would relay to itself, so it gets no default.
             target = transform.root.gameObject;
         }
     }

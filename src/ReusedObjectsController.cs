@@ -49,12 +49,11 @@ public class ReusedObjectsController : MonoBehaviour
 		{
 			//Log a warning that an instance of the object already exists.
 			Debug.LogWarning("A singleton already exists! Destroying new one.");
-			//Destroy this MonoBehaviour.
-			Destroy(this);
+			//Destroy this MonoBehaviour with its GameObject.
+			Destroy(gameObject);
 		}
 
-		// This is set on every Awake, even on a duplicate. Destroy(this) removes only the
-		// component, not its GameObject.
+		// This is set on every Awake, even on a duplicate that is being destroyed.
 		disableAllInstances = true;
 
 		// Scene index 1 acts as the entry point, and any other starting scene is redirected to it.

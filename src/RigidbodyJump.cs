@@ -21,9 +21,9 @@ public class RigidbodyJump : MonoBehaviour
     {
         GetComponent<Rigidbody>().freezeRotation = true;
         GetComponent<Rigidbody>().useGravity = false;
-        // Half the vertical extent: a collider 2 units tall gives 0.5, so the ground ray is 0.6
-        // long.
-        distToGround = GetComponent<Collider>().bounds.extents.y/2; 
+        // Half the collider's height: from the centre of a collider 2 units tall the ground ray
+        // is 1.1 long.
+        distToGround = GetComponent<Collider>().bounds.extents.y; 
     }
 
     void FixedUpdate()
@@ -52,7 +52,7 @@ public class RigidbodyJump : MonoBehaviour
         }
         else
             {
-                grounded = true;
+                grounded = IsGrounded();
             }
 
         if (applySlide)

@@ -3,6 +3,7 @@ using PreviewLabs;
 using System.Linq;
 using PlayerPrefs = PreviewLabs.PlayerPrefs;
 
+[RequireComponent(typeof(GUITexture))]
 public class SceneFadeInOut : MonoBehaviour
 {
 
@@ -46,8 +47,8 @@ public class SceneFadeInOut : MonoBehaviour
         else if (instance != this)
         {
             Debug.LogWarning("A singleton already exists! Destroying new one.");
-            // Removes only this component; the duplicate's GameObject stays in the scene.
-            Destroy(this);
+            // Removes the duplicate's GameObject too, so its texture does not stay over the screen.
+            Destroy(gameObject);
         }
 
         // Set the texture so that it is the correct size.
@@ -126,7 +127,7 @@ public class SceneFadeInOut : MonoBehaviour
     {
         print("PreviousLevelName " + PlayerPrefs.GetInt(HashIDs.PreviousLevelName));
         // Set a new previous level if complete
-        if (PlayerPrefs.GetInt(HashIDs.PreviousLevelName) < sceneMax)
+        if (PlayerPrefs.GetInt(HashIDs.PreviousLevelName) < sceneMax && PlayerPrefs.GetInt(HashIDs.PreviousLevelName) >= sceneMin)
         {
 
             // If the next scene must be unlocked

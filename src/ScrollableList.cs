@@ -39,8 +39,8 @@ public class ScrollableList : MonoBehaviour
 		if (itemCount <= 0)
 			return;
 
-		// Normal case
-		if (itemCount % rowCount > 0)
+		// A last row that is not full still counts
+		if (itemCount % columnCount > 0)
 			rowCount++;
 
 		// Updating content size		

@@ -66,10 +66,12 @@ public class ShoppingItem : MonoBehaviour {
 
     /// <summary>
     /// Upgrades the item for cells up to level 7. After the cap is reached the cost becomes "Full",
-    /// and the int.Parse calls then throw.
+    /// and there is nothing more to buy.
     /// </summary>
     public void BuyItemUsingCells()
     {
+        if (cost.text == "Full")
+            return;
 
         long collectedCells = PreviewLabs.PlayerPrefs.GetLong("PlayerCellsAmount");
 

@@ -76,7 +76,7 @@ public class SwipeManager : MonoBehaviour
             // from the old lane, and in the left lane a left swipe does nothing.
             if ((Player.transform.localPosition.x > -shiftAmount * 0.5f) && (Player.transform.localPosition.x < (shiftAmount * 0.5f)))
                 currentPath = new Vector3(-shiftAmount, Player.transform.localPosition.y, Player.transform.localPosition.z);
-            else if ((Player.transform.localPosition.x > (shiftAmount * 0.5f)) && (Player.transform.localPosition.x < shiftAmount))
+            else if ((Player.transform.localPosition.x > (shiftAmount * 0.5f)) && (Player.transform.localPosition.x <= shiftAmount))
                 currentPath = new Vector3(0, Player.transform.localPosition.y, Player.transform.localPosition.z);
 
             Debug.Log("swipe direction: " + direction);
@@ -87,7 +87,7 @@ public class SwipeManager : MonoBehaviour
         {
             if ((Player.transform.localPosition.x > -shiftAmount * 0.5f) && (Player.transform.localPosition.x < (shiftAmount * 0.5f)))
                 currentPath = new Vector3(shiftAmount, Player.transform.localPosition.y, Player.transform.localPosition.z);
-            else if ((Player.transform.localPosition.x > -shiftAmount) && (Player.transform.localPosition.x < -(shiftAmount * 0.5f)))
+            else if ((Player.transform.localPosition.x >= -shiftAmount) && (Player.transform.localPosition.x < -(shiftAmount * 0.5f)))
                 currentPath = new Vector3(0, Player.transform.localPosition.y, Player.transform.localPosition.z);
 
             Debug.Log("swipe direction: " + direction);
@@ -115,7 +115,7 @@ public class SwipeManager : MonoBehaviour
             // Same lane rules as detectedSwipe; change both together.
             if ((Player.transform.localPosition.x > -shiftAmount * 0.5f) && (Player.transform.localPosition.x < (shiftAmount * 0.5f)))
                 currentPath = new Vector3(-shiftAmount, Player.transform.localPosition.y, Player.transform.localPosition.z);
-            else if ((Player.transform.localPosition.x > (shiftAmount * 0.5f)) && (Player.transform.localPosition.x < shiftAmount))
+            else if ((Player.transform.localPosition.x > (shiftAmount * 0.5f)) && (Player.transform.localPosition.x <= shiftAmount))
                 currentPath = new Vector3(0, Player.transform.localPosition.y, Player.transform.localPosition.z);
 
             Debug.Log("Left Key Pressed");
@@ -126,7 +126,7 @@ public class SwipeManager : MonoBehaviour
         {
             if ((Player.transform.localPosition.x > -shiftAmount * 0.5f) && (Player.transform.localPosition.x < (shiftAmount * 0.5f)))
                 currentPath = new Vector3(shiftAmount, Player.transform.localPosition.y, Player.transform.localPosition.z);
-            else if ((Player.transform.localPosition.x > -shiftAmount) && (Player.transform.localPosition.x < -(shiftAmount * 0.5f)))
+            else if ((Player.transform.localPosition.x >= -shiftAmount) && (Player.transform.localPosition.x < -(shiftAmount * 0.5f)))
                 currentPath = new Vector3(0, Player.transform.localPosition.y, Player.transform.localPosition.z);
             Debug.Log("Right Key Pressed");
         }

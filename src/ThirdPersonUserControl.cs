@@ -25,8 +25,8 @@ public class ThirdPersonUserControl : MonoBehaviour
 
     void Awake()
     {
-        // The first instance survives scene loads, and any later one removes only its own
-        // component.
+        // The first instance survives scene loads, and any later one is removed with its
+        // GameObject.
         if (instance == null)
         {
             instance = this;
@@ -35,7 +35,7 @@ public class ThirdPersonUserControl : MonoBehaviour
         else if (instance != this)
         {
             Debug.LogWarning("A singleton already exists! Destroying new one.");
-            Destroy(this);
+            Destroy(gameObject);
         }
 
         PreviewLabs.PlayerPrefs.SetBool(HashIDs.VersionUpdate11, true);
@@ -146,7 +146,7 @@ public class ThirdPersonUserControl : MonoBehaviour
 
     void OnDisable()
     {
-        StopCoroutine(CumulatedDistance());
+        StopCoroutine("CumulatedDistance");
         // Clearing the flag lets Update start a fresh distance count, from zero, when play
         // resumes.
         distanceTravelledCoroutineStarted = false;
@@ -209,6 +209,7 @@ public class ThirdPersonUserControl : MonoBehaviour
 
         currentPlayerOffset = 0f;
         playerControl = true;
+        StopCoroutine("CumulatedDistance");
         distanceTravelledCoroutineStarted = false;
 
 
@@ -271,7 +272,7 @@ public class ThirdPersonUserControl : MonoBehaviour
             ForceLanePosition();
             if (!distanceTravelledCoroutineStarted)
             {
-                StartCoroutine(CumulatedDistance());
+                StartCoroutine("CumulatedDistance");
             }
         }
 
@@ -362,9 +363,9 @@ public class ThirdPersonUserControl : MonoBehaviour
                 // The runner is eased toward the lane across its heading. The target is the turn
                 // trigger's coordinate plus the lane offset.
                 thisTransform.position = Vector3.Lerp(thisTransform.position, new Vector3(currentPlayerOffset + currentLane, thisTransform.position.y, thisTransform.position.z), Time.deltaTime * 3);
-                // Rounding means the lane counts as reached only when the target is a whole
-                // number. Until then h keeps its sideways push.
-                if (Mathf.Approximately(Mathf.Round(thisTransform.position.x), (currentPlayerOffset + currentLane)))
+                // The lane counts as reached once the gap to the target rounds to zero. Until then h
+                // keeps its sideways push.
+                if (Mathf.Approximately(Mathf.Round(thisTransform.position.x - (currentPlayerOffset + currentLane)), 0f))
                 {
                     h = Mathf.Lerp(h, 0f, Time.deltaTime * 100f);
                 }
@@ -374,7 +375,7 @@ public class ThirdPersonUserControl : MonoBehaviour
                 // Heading +x, positive h moves along -z (see FixedUpdate), so lanes are subtracted
                 // from the offset here.
                 thisTransform.position = Vector3.Lerp(thisTransform.position, new Vector3(thisTransform.position.x, thisTransform.position.y, currentPlayerOffset - currentLane), Time.deltaTime * 3);
-                if (Mathf.Approximately(Mathf.Round(thisTransform.position.z), (currentPlayerOffset - currentLane)))
+                if (Mathf.Approximately(Mathf.Round(thisTransform.position.z - (currentPlayerOffset - currentLane)), 0f))
                 {
                     h = Mathf.Lerp(h, 0f, Time.deltaTime * 100f);
                 }
@@ -382,7 +383,7 @@ public class ThirdPersonUserControl : MonoBehaviour
 
             case "Left":
                 thisTransform.position = Vector3.Lerp(thisTransform.position, new Vector3(thisTransform.position.x, thisTransform.position.y, currentPlayerOffset + currentLane), Time.deltaTime * 3);
-                if (Mathf.Approximately(Mathf.Round(thisTransform.position.z), (currentPlayerOffset + currentLane)))
+                if (Mathf.Approximately(Mathf.Round(thisTransform.position.z - (currentPlayerOffset + currentLane)), 0f))
                 {
                     h = Mathf.Lerp(h, 0f, Time.deltaTime * 100f);
                 }
@@ -391,7 +392,7 @@ public class ThirdPersonUserControl : MonoBehaviour
             case "Back":
                 // Heading -x, positive h moves along -x, so lanes are subtracted from the offset.
                 thisTransform.position = Vector3.Lerp(thisTransform.position, new Vector3(currentPlayerOffset - currentLane, thisTransform.position.y, thisTransform.position.z), Time.deltaTime * 3);
-                if (Mathf.Approximately(Mathf.Round(thisTransform.position.x), (currentPlayerOffset - currentLane)))
+                if (Mathf.Approximately(Mathf.Round(thisTransform.position.x - (currentPlayerOffset - currentLane)), 0f))
                 {
                     h = Mathf.Lerp(h, 0f, Time.deltaTime * 100f);
                 }
@@ -950,9 +951,9 @@ public class ThirdPersonUserControl : MonoBehaviour
 
     public void CallPowerUpDelayEffectMissile()
     {
-        StopCoroutine(PowerUpDelayEffectMissile());
+        StopCoroutine("PowerUpDelayEffectMissile");
 
-        StartCoroutine(PowerUpDelayEffectMissile());
+        StartCoroutine("PowerUpDelayEffectMissile");
     }
 
     IEnumerator LandSafely()

@@ -177,7 +177,8 @@ namespace Game.Tests
             }
         }
 
-        // ShoppingItem: costs double up to "Full" at level 7; Health gains 1 s; an exact balance buys; short cells give a popup.
+        // ShoppingItem: costs double up to "Full" at level 7, after which buying does nothing; Health gains 1 s; an exact
+        // balance buys; short cells give a popup.
         [Fact]
         public void UpgradeCostsUpToFullAndRefusalWhenCellsAreShort()
         {
@@ -188,6 +189,8 @@ namespace Game.Tests
                 Run("send ShieldItem BuyItemUsingCells");
                 Assert.Equal(cost, Shown("ShieldCost"));
             }
+            Run("send ShieldItem BuyItemUsingCells");
+            Assert.DoesNotContain("FormatException", Output);
             Assert.Equal("7", Shown("ShieldLevel"));
             Assert.Equal("22", Shown("ShieldSeconds"));
             Assert.Equal("400", Shown("CellsText"));

@@ -144,29 +144,33 @@ namespace Game.Tests
             Assert.Equal("SkyBridgeBonus", Application.loadedLevelName);
         }
 
-        // Job 15: the revive offer counts down; cells pay; an ad revives free; skipping shows the run's figures
+        // Job 15: the revive offer banks the cells not yet banked and counts down; cells pay; an ad revives free
+        // and leaves the price; skipping shows the run's figures
         [Fact]
         public void DeathOffersARevive()
         {
             World("currency_cells", 400);
+            Run("touch Coin");
             Die();
             Assert.Contains("[sound] PlayerDeath", Output);
             Assert.Equal("300", Shown("ReviveFor"));
-            Assert.Equal("400", Shown("YouHave"));
+            Assert.Equal("401", Shown("YouHave"));
             Assert.True(float.Parse(Shown("ReviveCountDown")) < 1);
             Run("send InGameMenu ActivateRevive", "wait 0.5");
             Assert.Equal("100%", Shown("HealthBarText"));
             Assert.Null(Shown("ReviveFor"));
-            Assert.Equal(100, Pref(HashIDs.PlayerCellsAmount));
+            Assert.Equal(101, Pref(HashIDs.PlayerCellsAmount));
+            Run("touch Coin");
             Die();
             Run("send InGameMenu ActivateUnityAds true", "wait 0.5", "send InGameMenu ActivateRevive", "key Escape");
             Assert.Contains("[ad] video", Output);
             Assert.Equal("100%", Shown("HealthBarText"));
-            Assert.Equal(100, Pref(HashIDs.PlayerCellsAmount));
+            Assert.Equal(102, Pref(HashIDs.PlayerCellsAmount));
             Die();
+            Assert.Equal("600", Shown("ReviveFor"));
             Run("touch Coin", "send InGameMenu SkipRevive", "wait 0.5");
             Assert.Equal("Distance: " + Shown("DistanceIndicator") + " m", Shown("GameOverDistance"));
-            Assert.Equal("Collected: 1", Shown("GameOverCells"));
+            Assert.Equal("Collected: 3", Shown("GameOverCells"));
             Assert.NotNull(Shown("NewLongestDistance"));
         }
 
@@ -239,6 +243,7 @@ namespace Game.Tests
             Assert.NotNull(Shown("PauseTitle"));
             Run("send InGameMenu ShowConfirmPopup", "send InGameMenu ConfirmYes", "wait 1");
             Assert.Equal("2", Shown("CellsText"));
+            Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "EventSystem");
             Run("send LoadWorld LoadWorldId 5", "wait 3", "background");
             Assert.NotNull(Shown("PauseTitle"));
             Start("wait 1");

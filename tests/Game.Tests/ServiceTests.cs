@@ -32,11 +32,15 @@ namespace Game.Tests
         {
             Set("PLAY_GAMES_ACCOUNT", "alice");
             Start("wait 1", "send GPCloudSave ShowSaveGamePanel", "send MenuManager IncreaseCells CellsInput",
-                "send GPCloudSave SaveState", "send MenuManager OverWriteProgress", "send GPCloudSave AcceptLogin", "wait 0.1");
+                "send GPCloudSave SaveState", "send MenuManager OverWriteProgress", "send GPCloudSave AcceptLogin");
+            Assert.StartsWith("Congratulations!", Shown("PopupMessageText"));
+            Run("wait 0.1");
             Assert.Equal("alice", Shown("GoogleUser"));
             Assert.Equal("Cloud save", Shown("SaveGameTitle"));
             Assert.Equal("1300", Shown("CellsText"));
-            Assert.StartsWith("Congratulations!", Shown("PopupMessageText"));
+            // the first sign-in by login moves the score to the best run's once, and saves
+            Assert.Equal("Data saved!", Shown("PopupMessageText"));
+            Assert.True(Prefs.GetBool(HashIDs.VersionUpdate10, false));
 
             Run("send MenuManager IncreaseCells CellsInput", "send MenuManager SelectCharacter", "wait 0.1",
                 "send MenuManager IncreaseCells CellsInput", "send MenuManager ExitGame");

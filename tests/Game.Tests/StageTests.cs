@@ -51,6 +51,34 @@ namespace Game.Tests
             Assert.Equal(6, Prefs.GetInt(HashIDs.PreviousLevelName));
         }
 
+        // Done_CollectByContact, Done_DestroyByContact: with double_your_cells a cell and a kill count twice, also
+        // when the pooled copy comes back
+        [Fact]
+        public void DoubleYourCellsCountsReusedFighterCellsAndKillsTwice()
+        {
+            Start("wait 1");
+            Soomla.Store.StoreInventory.GiveItem("double_your_cells", 1);
+            Run("send LoadWorld LoadWorldId 5", "wait 3", "touch Spaceship", "wait 9");
+            HitTwice("EnemyShip", "PlayerBolt");
+            Assert.Equal("80", InGameMenu.Instance.inGameCellsText.text);
+            HitTwice("Cell", "PlayerShip");
+            Assert.Equal("100", InGameMenu.Instance.inGameCellsText.text);
+        }
+
+        // a contact with the copy nearest the player, then with that copy again once a wave spawns it anew
+        void HitTwice(string name, string other)
+        {
+            var copies = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == name).ToArray();
+            Run("drag 0 0", "touch " + name + " " + other);
+            var copy = copies.Single(t => !t.gameObject.activeSelf);
+            for (int i = 0; i < 60 && !copy.gameObject.activeSelf; i++)
+            {
+                Run("wait 0.25");
+            }
+            Run("drag 0 0");
+            copy.SendMessage("OnTriggerEnter", GameObject.Find(other).GetComponent<Collider>());
+        }
+
         // Job 18: the sky bridge power-up loads the bonus; tiles ahead, coins add cells; after 20 s back to World1.
         [Fact]
         public void TheSkyBridgeBonusRunsItsCountdownAndReturns()
@@ -132,10 +160,10 @@ namespace Game.Tests
             Run("swipe Left", "wait 1");
             Assert.True(runner.localPosition.x < -0.9f);
             Run("swipe Up", "wait 0.2");
-            Assert.True(runner.localPosition.y > 0.8f);
+            Assert.True(runner.localPosition.y > 1.3f);
         }
 
-        // Rule: LoadNextLevel steps to the next world only when unlocked enough, and after the last world goes to the first.
+        // Rule: LoadNextLevel steps to the next world only when unlocked enough, and after the last world or none goes to the first.
         [Fact]
         public void NextLevelStepsWhenUnlockedAndWrapsAfterTheLastWorld()
         {
@@ -143,6 +171,7 @@ namespace Game.Tests
             Assert.Equal("World3", Next(7, 2));
             Assert.Equal("World4", Next(7, 3));
             Assert.Equal("World1", Next(8, 4));
+            Assert.Equal("World1", Next(0, 1));
             Assert.Equal(5, Prefs.GetInt(HashIDs.PreviousLevelName));
         }
 

@@ -148,7 +148,7 @@ namespace Soomla.Store.SpaceRush
 
                         LoadState();
 
-                        if (PlayerPrefs.GetBool(HashIDs.VersionUpdate10, false))
+                        if (!PlayerPrefs.GetBool(HashIDs.VersionUpdate10, false))
                         {
                             PlayerPrefs.SetLong(HashIDs.PlayerScoreValue, PlayerPrefs.GetLong(HashIDs.ScoreInOneRun, 0));
                             PlayerPrefs.SetBool(HashIDs.VersionUpdate10, true);
@@ -743,9 +743,9 @@ namespace Soomla.Store.SpaceRush
             long lCoins = l.DeserializeLong();
             long sCoins = s.DeserializeLong();
 
-            stream.Serialize((long)Mathf.Max(lCoins, sCoins));
+            stream.Serialize(Math.Max(lCoins, sCoins));
 
-            PlayerPrefs.SetLong(HashIDs.PlayerScoreValue, (long)Mathf.Max(lCoins, sCoins));
+            PlayerPrefs.SetLong(HashIDs.PlayerScoreValue, Math.Max(lCoins, sCoins));
 
             // The merged score is reported to the leaderboard under the same 10,000,000 limit as a
             // normal load.
@@ -757,33 +757,33 @@ namespace Soomla.Store.SpaceRush
             long lCells = l.DeserializeLong();
             long sCells = s.DeserializeLong();
 
-            stream.Serialize((long)Mathf.Max(lCells, sCells));
+            stream.Serialize(Math.Max(lCells, sCells));
 
-            PlayerPrefs.SetLong(HashIDs.PlayerCellsAmount, (long)Mathf.Max(lCells, sCells));
+            PlayerPrefs.SetLong(HashIDs.PlayerCellsAmount, Math.Max(lCells, sCells));
 
             long lDistance = l.DeserializeLong();
             long sDistance = s.DeserializeLong();
 
-            stream.Serialize((long)Mathf.Max(lDistance, sDistance));
-            PlayerPrefs.SetLong(HashIDs.TotalDistance, (long)Mathf.Max(lDistance, sDistance));
+            stream.Serialize(Math.Max(lDistance, sDistance));
+            PlayerPrefs.SetLong(HashIDs.TotalDistance, Math.Max(lDistance, sDistance));
 
             long lXP = l.DeserializeLong();
             long sXP = s.DeserializeLong();
 
-            stream.Serialize((long)Mathf.Max(lXP, sXP));
-            PlayerPrefs.SetLong(HashIDs.PlayerExperience, (long)Mathf.Max(lXP, sXP));
+            stream.Serialize(Math.Max(lXP, sXP));
+            PlayerPrefs.SetLong(HashIDs.PlayerExperience, Math.Max(lXP, sXP));
 
             long lLongestRun = l.DeserializeLong();
             long sLongestRun = s.DeserializeLong();
 
-            stream.Serialize((long)Mathf.Max(lLongestRun, sLongestRun));
-            PlayerPrefs.SetLong(HashIDs.LongestRun, (long)Mathf.Max(lLongestRun, sLongestRun));
+            stream.Serialize(Math.Max(lLongestRun, sLongestRun));
+            PlayerPrefs.SetLong(HashIDs.LongestRun, Math.Max(lLongestRun, sLongestRun));
 
             long maxCellsPerRun = l.DeserializeLong();
             long sMaxCellsPerRun = s.DeserializeLong();
 
-            stream.Serialize((long)Mathf.Max(maxCellsPerRun, sMaxCellsPerRun));
-            PlayerPrefs.SetLong(HashIDs.MaxCollectedCells, (long)Mathf.Max(maxCellsPerRun, sMaxCellsPerRun));
+            stream.Serialize(Math.Max(maxCellsPerRun, sMaxCellsPerRun));
+            PlayerPrefs.SetLong(HashIDs.MaxCollectedCells, Math.Max(maxCellsPerRun, sMaxCellsPerRun));
 
             int lCurrentSelectedCharacter = l.DeserializeInt();
             int sCurrentSelectedCharacter = s.DeserializeInt();

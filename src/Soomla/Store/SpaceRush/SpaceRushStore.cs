@@ -37,8 +37,8 @@ namespace Soomla.Store.SpaceRush {
  
 			} else if (instance != this) {
 				Debug.LogWarning ("A singleton already exists! Destroying new one.");
-				// Destroys only the duplicate component; its GameObject is left in place.
-				Destroy(this);
+				// Destroys the duplicate with its GameObject.
+				Destroy(gameObject);
 			}
 		}
 
