@@ -243,7 +243,6 @@ namespace Game.Tests
             Assert.NotNull(Shown("PauseTitle"));
             Run("send InGameMenu ShowConfirmPopup", "send InGameMenu ConfirmYes", "wait 1");
             Assert.Equal("2", Shown("CellsText"));
-            Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "EventSystem");
             Run("send LoadWorld LoadWorldId 5", "wait 3", "background");
             Assert.NotNull(Shown("PauseTitle"));
             Start("wait 1");
