@@ -75,6 +75,7 @@ namespace Game.Tests
             {
                 Run("wait 0.25");
             }
+            Assert.True(copy.gameObject.activeSelf);
             Run("drag 0 0");
             copy.SendMessage("OnTriggerEnter", GameObject.Find(other).GetComponent<Collider>());
         }
