@@ -113,7 +113,7 @@ public class BonusLevelGenerator : MonoBehaviour {
 		// The first tile is a random straight placed at this generator's position; every later
 		// tile is placed from the previous tile's end point.
 		if ( totalGeneratedTiles == 1 ) { //as soon as we start spawning syncTiles, we need to randomly pick one of the middle tiles to generate
-			spawnedTiles = TrashMan.spawn ( middleTilePrefabs [ Random.Range ( 0, middleTilePrefabs.Count ) ].name.ToString ( ), gameObject.transform.position, Quaternion.identity ); //spawn the selected prefab
+			spawnedTiles = TrashMan.spawn ( middleTilePrefabs [ Random.Range ( 0, middleTilePrefabs.Count ) ].name, gameObject.transform.position, Quaternion.identity ); //spawn the selected prefab
 			currentTile = spawnedTiles; //save a reference so we can get the enter and exit transforms
 			generatedTiles.Add ( currentTile ); //add the curernt tile to our list of spawned syncTiles
 			lastDirection = 0;  //the first tile goes straight
@@ -145,7 +145,7 @@ public class BonusLevelGenerator : MonoBehaviour {
 				if ( random == 0 ) {
 					// Prefabs in each list are used in rotation by counter, not at random, and
 					// wrap back to 0 at the end of the list.
-					spawnedTiles = TrashMan.spawn ( middleTilePrefabs [ middleTileCounter ].name.ToString ( ), Vector3.zero, Quaternion.identity );
+					spawnedTiles = TrashMan.spawn ( middleTilePrefabs [ middleTileCounter ].name, Vector3.zero, Quaternion.identity );
 					currentTile = spawnedTiles;
 					generatedTiles.Add ( currentTile );
 					middleTileCounter++;
@@ -154,7 +154,7 @@ public class BonusLevelGenerator : MonoBehaviour {
 						middleTileCounter = 0;
 				}
 				if ( random == -1 ) {
-					spawnedTiles = TrashMan.spawn ( turnLeftTilePrefabs [ turnLeftTileCounter ].name.ToString ( ), Vector3.zero, Quaternion.identity );
+					spawnedTiles = TrashMan.spawn ( turnLeftTilePrefabs [ turnLeftTileCounter ].name, Vector3.zero, Quaternion.identity );
 					currentTile = spawnedTiles;
 					generatedTiles.Add ( currentTile );
 					turnLeftTileCounter++;
@@ -163,7 +163,7 @@ public class BonusLevelGenerator : MonoBehaviour {
 						turnLeftTileCounter = 0;
 				}
 				if ( random == 1 ) {
-					spawnedTiles = TrashMan.spawn ( turnRightTilePrefabs [ turnRightTileCounter ].name.ToString ( ), Vector3.zero, Quaternion.identity );
+					spawnedTiles = TrashMan.spawn ( turnRightTilePrefabs [ turnRightTileCounter ].name, Vector3.zero, Quaternion.identity );
 					currentTile = spawnedTiles;
 					generatedTiles.Add ( currentTile );
 					turnRightTileCounter++;
@@ -189,7 +189,7 @@ public class BonusLevelGenerator : MonoBehaviour {
 				//the track is on the left side so we generate only turn right tiles
 				random = 1;
 				if ( random == 1 ) {
-					spawnedTiles = TrashMan.spawn ( turnRightTilePrefabs [ turnRightTileCounter ].name.ToString ( ), Vector3.zero, Quaternion.identity );
+					spawnedTiles = TrashMan.spawn ( turnRightTilePrefabs [ turnRightTileCounter ].name, Vector3.zero, Quaternion.identity );
 					currentTile = spawnedTiles;
 					generatedTiles.Add ( currentTile );
 					turnRightTileCounter++;
@@ -211,7 +211,7 @@ public class BonusLevelGenerator : MonoBehaviour {
 				// Forced left, mirroring the -2 case.
 				random = -1;
 				if ( random == -1 ) {
-					spawnedTiles = TrashMan.spawn ( turnLeftTilePrefabs [ turnLeftTileCounter ].name.ToString ( ), Vector3.zero, Quaternion.identity );
+					spawnedTiles = TrashMan.spawn ( turnLeftTilePrefabs [ turnLeftTileCounter ].name, Vector3.zero, Quaternion.identity );
 					currentTile = spawnedTiles;
 					generatedTiles.Add ( currentTile );
 					turnLeftTileCounter++;

@@ -603,7 +603,7 @@ public class ObjectGenerator : MonoBehaviour {
 		// The effect is looked up by prefab name in the pools and returned to them after 3 s.
 		GameObject go = TrashMan.spawn(effectType, pos.position, pos.rotation);
 		
-		TrashMan.despawnAfterDelay(go.gameObject, 3f);
+		TrashMan.despawnAfterDelay(go, 3f);
 		
 		
 	}

@@ -12,7 +12,6 @@ public class RandomRotationY : MonoBehaviour {
 	{
 		// Integer Random.Range excludes its max, so every entry can be picked.
 		int randomValue = Random.Range (0, rotationValue.Length);
-		Quaternion rdmRotation = Quaternion.Euler(0,rotationValue[randomValue],0);
-		transform.localRotation = rdmRotation;
+		transform.localRotation = Quaternion.Euler(0,rotationValue[randomValue],0);
 	}
 }

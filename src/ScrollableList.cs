@@ -91,7 +91,7 @@ public class ScrollableList : MonoBehaviour
 			rowTransform.offsetMax = new Vector2(x, y);
 			
 			// Reset scaling and placement
-			rowTransform.localScale = new Vector3(1f, 1f, 1f);
+			rowTransform.localScale = Vector3.one;
 			rowTransform.localPosition = new Vector3(rowTransform.localPosition.x, rowTransform.localPosition.y, 0);			
 		}
 

@@ -229,7 +229,7 @@ public class ThirdPersonUserControl : MonoBehaviour
 
         // currentCharacter must be a valid index into characters. The previous model is destroyed
         // first so only one model is a child.
-        characterModel = Instantiate(characters[currentCharacter].gameObject) as GameObject;
+        characterModel = Instantiate(characters[currentCharacter].gameObject);
 
         characterModel.transform.parent = gameObject.transform;
         characterModel.transform.localPosition = Vector3.zero;
@@ -416,10 +416,8 @@ public class ThirdPersonUserControl : MonoBehaviour
 
     void FixedUpdate()
     {
-        var currLevel = Application.loadedLevel;
-
         // Only scene index 5 runs in two-level mode.
-        if (currLevel == 5)
+        if (Application.loadedLevel == 5)
         {
             switchToTwoLevels = true;
         }

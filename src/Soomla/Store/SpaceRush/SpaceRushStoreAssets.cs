@@ -46,7 +46,7 @@ namespace Soomla.Store.SpaceRush{
                 GREAT_PACK_PRODUCT_ID,                               // item id
 	            5000,											// number of currencies in the pack
                 CELLS_CURRENCY_ITEM_ID,                       // the currency associated with this pack
-	            (PurchaseType)new PurchaseWithMarket(GREAT_PACK_PRODUCT_ID, 0.99)
+	            new PurchaseWithMarket(GREAT_PACK_PRODUCT_ID, 0.99)
 	    );
 
         public static VirtualCurrencyPack HUGE_PACK = new VirtualCurrencyPack(
@@ -55,7 +55,7 @@ namespace Soomla.Store.SpaceRush{
 				HUGE_PACK_PRODUCT_ID,                      // item id
                  10000,                               // number of currencies in the pack
                 CELLS_CURRENCY_ITEM_ID,                    // the currency associated with this pack
-                ( PurchaseType)new PurchaseWithMarket(HUGE_PACK_PRODUCT_ID, 2.99)
+                new PurchaseWithMarket(HUGE_PACK_PRODUCT_ID, 2.99)
         );
 
         public static VirtualCurrencyPack MASSIVE_PACK = new VirtualCurrencyPack(
@@ -64,7 +64,7 @@ namespace Soomla.Store.SpaceRush{
                 MASSIVE_PACK_PRODUCT_ID,                      // item id
                  50000,                               // number of currencies in the pack
                 CELLS_CURRENCY_ITEM_ID,                    // the currency associated with this pack
-                ( PurchaseType)new PurchaseWithMarket(MASSIVE_PACK_PRODUCT_ID, 9.99)
+                new PurchaseWithMarket(MASSIVE_PACK_PRODUCT_ID, 9.99)
         );
  
 
@@ -74,7 +74,7 @@ namespace Soomla.Store.SpaceRush{
                 GIGANTIC_PACK_PRODUCT_ID,                           // item id
 	             100000,											// number of currencies in the pack
                 CELLS_CURRENCY_ITEM_ID,                       // the currency associated with this pack
-				 (PurchaseType)new PurchaseWithMarket(GIGANTIC_PACK_PRODUCT_ID, 14.99)
+				 new PurchaseWithMarket(GIGANTIC_PACK_PRODUCT_ID, 14.99)
 	    );
 			
 
@@ -93,7 +93,7 @@ namespace Soomla.Store.SpaceRush{
            "No Ads",                                                         // name
             "Test purchase of MANAGED item.",                                // description
             NO_ADS_LIFETIME_PRODUCT_ID,                                  // item id
-              (PurchaseType)new PurchaseWithMarket(NO_ADS_LIFETIME_PRODUCT_ID, 0.99)
+              new PurchaseWithMarket(NO_ADS_LIFETIME_PRODUCT_ID, 0.99)
 
         );
 
@@ -102,7 +102,7 @@ namespace Soomla.Store.SpaceRush{
                    "Double your cells",                                         // name
                     "Test purchase of MANAGED item.",                           // description
                     DOUBLE_YOUR_CELLS_LIFETIME_PRODUCT_ID,                                // item id
-                      (PurchaseType)new PurchaseWithMarket(DOUBLE_YOUR_CELLS_LIFETIME_PRODUCT_ID, 1.99)
+                      new PurchaseWithMarket(DOUBLE_YOUR_CELLS_LIFETIME_PRODUCT_ID, 1.99)
 
                 );
 
