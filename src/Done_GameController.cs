@@ -36,9 +36,9 @@ public class Done_GameController : MonoBehaviour
         // TrashManRecyclableObject component.
         for(int i = 0; i < hazards.Length; i++)
         {
-            TrashManRecycleBin Recycle_pinku_Bin = new TrashManRecycleBin(hazards[i].GetComponent<TrashManRecyclableObject>());
-            Recycle_pinku_Bin.instancesToPreallocate = 5;
-            TrashMan.manageRecycleBin(Recycle_pinku_Bin);
+            TrashManRecycleBin Recycle_hazard_Bin = new TrashManRecycleBin(hazards[i].GetComponent<TrashManRecyclableObject>());
+            Recycle_hazard_Bin.instancesToPreallocate = 5;
+            TrashMan.manageRecycleBin(Recycle_hazard_Bin);
         }
 
         TrashManRecycleBin Recycle_enemy_Bin = new TrashManRecycleBin(enemyShot.GetComponent<TrashManRecyclableObject>());

@@ -23,7 +23,7 @@ public class EnemyController : MonoBehaviour
 	private float walkingSpeed = 4; 
 	public float walkingSmooth = 3; 
 	private Transform thisTransform;
-	private GameObject playerTransform;
+	private GameObject player;
 	private float dangerDistance = 50f; 
 	private bool activateMove;
 	public string audioGroupName; 
@@ -41,7 +41,7 @@ public class EnemyController : MonoBehaviour
 		
 		// Needs ThirdPersonUserControl.Instance to exist before any enemy's Start runs. The
 		// reference is kept as a GameObject, not a Transform.
-		playerTransform = ThirdPersonUserControl.Instance.gameObject;
+		player = ThirdPersonUserControl.Instance.gameObject;
 		// Started by name, so it can also be stopped by name.
 		StartCoroutine("DoCheck");
 		
@@ -170,7 +170,7 @@ public class EnemyController : MonoBehaviour
 	{
 
 
-			if(Vector3.Distance(transform.position, playerTransform.transform.position) < dangerDistance )
+			if(Vector3.Distance(transform.position, player.transform.position) < dangerDistance )
 						{
 							activateMove = true;
 						}

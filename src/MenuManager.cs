@@ -591,9 +591,9 @@ public class MenuManager : MonoBehaviour {
     }
 
     // Linked to the HighScore Food FB item button challenge
-    public void FBChallengeFriend(HighScoreUIItem friendID) 
+    public void FBChallengeFriend(HighScoreUIItem friendItem) 
     { 
-        FacebookIntegration.Instance.AppRequestChallengeFriends(friendID.friendId);
+        FacebookIntegration.Instance.AppRequestChallengeFriends(friendItem.friendId);
     }
 
     // Linked to the profile panel on the left side

@@ -168,7 +168,7 @@ public class ObjectGenerator : MonoBehaviour {
 	
 	/// <summary>
 	/// Lays out one row per child of spawnPoints[0]. Each row child has lane children 0, 1 and 2.
-	/// numberOfEnemies must not exceed 3, because every slot uses up one lane from index.
+	/// numberOfEnemies must not exceed 3, because every slot uses up one lane from freeLanes.
 	/// </summary>
 	public void GenerateEnemy (int numberOfEnemies, Transform[] spawnPoints)
 	{
@@ -181,7 +181,7 @@ public class ObjectGenerator : MonoBehaviour {
 			int tmp=0;
 			
 			// creating list for lines
-			List<int> index = new List<int>() {0,1,2};
+			List<int> freeLanes = new List<int>() {0,1,2};
 			
 			
 			
@@ -215,7 +215,7 @@ public class ObjectGenerator : MonoBehaviour {
 							}
 							else
 							{
-								int rndm = Random.Range (0,index.Count);
+								int rndm = Random.Range (0,freeLanes.Count);
 								
 								for(int ii=0;ii<7;ii++)
 								{
@@ -223,11 +223,11 @@ public class ObjectGenerator : MonoBehaviour {
 									GameObject go=null;
 									
 									
-									go = TrashMan.spawn(coinPrefab[0],spawnPoints[0].GetChild(i).GetChild(index[rndm]).transform.position,spawnPoints[0].GetChild(i).GetChild(index[rndm]).transform.rotation);
+									go = TrashMan.spawn(coinPrefab[0],spawnPoints[0].GetChild(i).GetChild(freeLanes[rndm]).transform.position,spawnPoints[0].GetChild(i).GetChild(freeLanes[rndm]).transform.rotation);
 									
 									if (go)
 									{
-										go.transform.parent = spawnPoints[0].GetChild(i).GetChild(index[rndm]).transform;
+										go.transform.parent = spawnPoints[0].GetChild(i).GetChild(freeLanes[rndm]).transform;
 										go.transform.localPosition = new Vector3(go.transform.localPosition.x,Mathf.Cos(ii-3)+1,go.transform.localPosition.z + (ii-3)*1.5f);
 										generatedObjects.Add(go);
 									}
@@ -250,7 +250,7 @@ public class ObjectGenerator : MonoBehaviour {
 							
 
 							// Obstacles always go in lane 2.
-							go = TrashMan.spawn(obstaclesPrefabs[activeObstacle],spawnPoints[0].GetChild(i).GetChild(index[2]).transform.position,spawnPoints[0].GetChild(i).GetChild(index[2]).transform.rotation);
+							go = TrashMan.spawn(obstaclesPrefabs[activeObstacle],spawnPoints[0].GetChild(i).GetChild(freeLanes[2]).transform.position,spawnPoints[0].GetChild(i).GetChild(freeLanes[2]).transform.rotation);
 							
 							activeObstacle++;
 							
@@ -275,7 +275,7 @@ public class ObjectGenerator : MonoBehaviour {
 							for(int ii=0; ii<numberOfEnemies;ii++)
 							{
 
-								int rndm = Random.Range (0,index.Count);
+								int rndm = Random.Range (0,freeLanes.Count);
 								tmp++;
 								
 								// On odd rows only the first two slots get enemies. The third slot
@@ -286,7 +286,7 @@ public class ObjectGenerator : MonoBehaviour {
 									
 									GameObject go=null;
 									
-									go = TrashMan.spawn(enemyPrefab[activeEnemy],spawnPoints[0].GetChild(i).GetChild(index[rndm]).transform.position,spawnPoints[0].GetChild(i).GetChild(index[rndm]).transform.rotation);
+									go = TrashMan.spawn(enemyPrefab[activeEnemy],spawnPoints[0].GetChild(i).GetChild(freeLanes[rndm]).transform.position,spawnPoints[0].GetChild(i).GetChild(freeLanes[rndm]).transform.rotation);
 									
 									
 									
@@ -296,7 +296,7 @@ public class ObjectGenerator : MonoBehaviour {
 									if (go)
 									{
 										// get transform from gameobject so we can specify parent
-										go.transform.parent = spawnPoints[0].GetChild(i).GetChild(index[rndm]).transform;
+										go.transform.parent = spawnPoints[0].GetChild(i).GetChild(freeLanes[rndm]).transform;
 										go.transform.localPosition = new Vector3(go.transform.localPosition.x,go.transform.localPosition.y, go.transform.localPosition.z);
 										
 										// The counter only advances when the spawn succeeds.
@@ -314,12 +314,12 @@ public class ObjectGenerator : MonoBehaviour {
 									if(powerUpsActivate && ThirdPersonUserControl.playerState == "Normal")
 									{
 										powerUpsActivate = false;
-										GeneratePowerUp(index[rndm], i,spawnPoints);
+										GeneratePowerUp(freeLanes[rndm], i,spawnPoints);
 									}
 									else
 									{
 										
-										GenerateCoin (index[rndm], i, spawnPoints);
+										GenerateCoin (freeLanes[rndm], i, spawnPoints);
 			
 									}
 									
@@ -330,7 +330,7 @@ public class ObjectGenerator : MonoBehaviour {
 
 								// Removing the used lane guarantees that no two objects in a row
 								// share a lane.
-								index.RemoveAt (rndm);
+								freeLanes.RemoveAt (rndm);
 								
 								if (activeEnemy >= enemyPrefab.Length)
 								{

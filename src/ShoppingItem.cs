@@ -51,8 +51,8 @@ public class ShoppingItem : MonoBehaviour {
 	}
 
 
-	public void SetCostMultiplier(int newCost) {
-		costMultiplier = newCost; 
+	public void SetCostMultiplier(int newCostMultiplier) {
+		costMultiplier = newCostMultiplier; 
 	}
 
 

@@ -48,7 +48,7 @@ namespace Soomla.Store.SpaceRush
             TimeSpan span = (value - new DateTime(1970, 1, 1, 0, 0, 0, 0).ToLocalTime());
 
             //return the total seconds (which is a UNIX timestamp)
-            return (double)span.TotalSeconds;
+            return span.TotalSeconds;
         }
 
         private static System.Action<bool> lm;
@@ -198,15 +198,15 @@ namespace Soomla.Store.SpaceRush
         /// </summary>
         public void ReportIncrementalAchievement(Text steps)
         {
-            long diff = long.Parse(steps.text);
+            long stepCount = long.Parse(steps.text);
 
-            if (diff > 0 && PlayerPrefs.GetLong("testAchievements", 0) < 10)
+            if (stepCount > 0 && PlayerPrefs.GetLong("testAchievements", 0) < 10)
             {
-                ((PlayGamesPlatform)Social.Active).IncrementAchievement("ACHIEVEMENT_TEST_ID_PLACEHOLDER", (int)diff, (success) =>
+                ((PlayGamesPlatform)Social.Active).IncrementAchievement("ACHIEVEMENT_TEST_ID_PLACEHOLDER", (int)stepCount, (success) =>
                     {
                         if (success)
                         {
-                            PlayerPrefs.SetLong("testAchievements", PlayerPrefs.GetLong("testAchievements", 0) + diff);
+                            PlayerPrefs.SetLong("testAchievements", PlayerPrefs.GetLong("testAchievements", 0) + stepCount);
 
                             menuManager.AddPopupMessage("Test: " + PlayerPrefs.GetLong("testAchievements", 0), 3.0f);
                         }
@@ -594,8 +594,8 @@ namespace Soomla.Store.SpaceRush
                 // The timestamp is read only to advance the stream.
                 double timestamp = stream.DeserializeDouble();
 
-                long coins = stream.DeserializeLong();
-                PlayerPrefs.SetLong(HashIDs.PlayerScoreValue, coins);
+                long score = stream.DeserializeLong();
+                PlayerPrefs.SetLong(HashIDs.PlayerScoreValue, score);
                 Score.UpdateScore();
 
                 // Values of 10,000,000 or more are kept locally but not sent to the leaderboard.
@@ -733,19 +733,19 @@ namespace Soomla.Store.SpaceRush
 
             Debug.Log("--- Deserialize local state ---");
 
-            double lt = l.DeserializeDouble();
-            double st = s.DeserializeDouble();
+            double lTimestamp = l.DeserializeDouble();
+            double sTimestamp = s.DeserializeDouble();
 
             // The local timestamp is kept. The server timestamp is read only to advance that
             // stream.
-            stream.Serialize(lt);
+            stream.Serialize(lTimestamp);
 
-            long lCoins = l.DeserializeLong();
-            long sCoins = s.DeserializeLong();
+            long lScore = l.DeserializeLong();
+            long sScore = s.DeserializeLong();
 
-            stream.Serialize(Math.Max(lCoins, sCoins));
+            stream.Serialize(Math.Max(lScore, sScore));
 
-            PlayerPrefs.SetLong(HashIDs.PlayerScoreValue, Math.Max(lCoins, sCoins));
+            PlayerPrefs.SetLong(HashIDs.PlayerScoreValue, Math.Max(lScore, sScore));
 
             // The merged score is reported to the leaderboard under the same 10,000,000 limit as a
             // normal load.
@@ -779,11 +779,11 @@ namespace Soomla.Store.SpaceRush
             stream.Serialize(Math.Max(lLongestRun, sLongestRun));
             PlayerPrefs.SetLong(HashIDs.LongestRun, Math.Max(lLongestRun, sLongestRun));
 
-            long maxCellsPerRun = l.DeserializeLong();
+            long lMaxCellsPerRun = l.DeserializeLong();
             long sMaxCellsPerRun = s.DeserializeLong();
 
-            stream.Serialize(Math.Max(maxCellsPerRun, sMaxCellsPerRun));
-            PlayerPrefs.SetLong(HashIDs.MaxCollectedCells, Math.Max(maxCellsPerRun, sMaxCellsPerRun));
+            stream.Serialize(Math.Max(lMaxCellsPerRun, sMaxCellsPerRun));
+            PlayerPrefs.SetLong(HashIDs.MaxCollectedCells, Math.Max(lMaxCellsPerRun, sMaxCellsPerRun));
 
             int lCurrentSelectedCharacter = l.DeserializeInt();
             int sCurrentSelectedCharacter = s.DeserializeInt();
@@ -867,15 +867,13 @@ namespace Soomla.Store.SpaceRush
             l.DeserializeBool();
             s.DeserializeBool();
 
-            bool bothRemoveAds = PlayerPrefs.GetBool(HashIDs.RemoveAds, false);
-            stream.Serialize(bothRemoveAds);
+            stream.Serialize(PlayerPrefs.GetBool(HashIDs.RemoveAds, false));
 
 
             l.DeserializeBool();
             s.DeserializeBool();
 
-            bool bothDoubleCells = PlayerPrefs.GetBool(HashIDs.DoubleYourCells, false);
-            stream.Serialize(bothDoubleCells);
+            stream.Serialize(PlayerPrefs.GetBool(HashIDs.DoubleYourCells, false));
 
 
             bool lLogged = l.DeserializeBool();
@@ -883,10 +881,10 @@ namespace Soomla.Store.SpaceRush
 
             // If either side was signed in, the merged state is signed in. This also decides the
             // sign-in bonus check in OnStateLoaded.
-            bool bothLogged = lLogged || sLogged;
-            stream.Serialize(bothLogged);
+            bool mergedLogged = lLogged || sLogged;
+            stream.Serialize(mergedLogged);
 
-            PlayerPrefs.SetBool(HashIDs.LoggedInToGoogle, bothLogged);
+            PlayerPrefs.SetBool(HashIDs.LoggedInToGoogle, mergedLogged);
 
 
             return stream.ByteArray;
