@@ -364,8 +364,9 @@ public class InGameMenu : MonoBehaviour {
         reviveSkipped = false;
         // This run's cells not yet banked are banked before the offer is shown, so the balance in
         // youHave already includes them.
-        Score.AddCells(long.Parse(inGameCellsText.text) - cellsBanked);
-        cellsBanked = long.Parse(inGameCellsText.text);
+        long cells = long.Parse(inGameCellsText.text);
+        Score.AddCells(cells - cellsBanked);
+        cellsBanked = cells;
         revivePanel.SetActive(true);
         youHave.text = "" + PlayerPrefs.GetLong(HashIDs.PlayerCellsAmount);
         // Each offer multiplies the price by reviveCounter, which grows after every paid revive and
